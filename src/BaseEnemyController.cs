@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.AI;
 
 /// <summary>
 /// Follows an A* node path and hits Target in melee, at most once every AttackSpeed seconds.

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 public enum CraftSection
 {
     None,
+    Material,
     Weapon,
     Turret,
     Defense,

@@ -1,12 +1,5 @@
 using UnityEngine;
 
-[System.Serializable]
-public struct RecipeItem
-{
-    public string ItemId;
-    public int Amount;
-}
-
 /// <summary>
 /// Item definition asset. Id links inventory slots, recipes and harvest drops; "-1" in
 /// RequiredHarvestToolId is the same sentinel SlotObject uses for an empty slot.

@@ -32,7 +32,7 @@ public class HarvestLogic : MonoBehaviour
             amount--;
             if (DestroyOnEmpty && amount == 0)
             {
-                TileController.WorldNodes[NodePosition.x, NodePosition.y].SetEntitySprite(null);
+                TileController.WorldNodes[NodePosition.x, NodePosition.y].SetEntitySprite(null, TileController);
             }
             else
             {
