@@ -3,7 +3,6 @@ namespace Example
     public static partial class Scenes
     {
         static void Game() { }
-        static void MapEditor() { }
         static void TestScene() { }
     }
 }

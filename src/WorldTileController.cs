@@ -82,7 +82,7 @@ public class WorldTileController : MonoBehaviour
         }
         else
         {
-            nodePos.y = (Size.y - 1) - Mathf.FloorToInt(WorldPosition.y + 0.5f) + Mathf.FloorToInt(Size.y * 0.5f);
+            nodePos.y = (Size.y - 1) - (Mathf.FloorToInt(WorldPosition.y + 0.5f) + Mathf.FloorToInt(Size.y * 0.5f));
         }
 
         return nodePos;

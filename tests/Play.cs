@@ -21,6 +21,7 @@ static class Play
 
     public static void Click(float x, float y)
     {
+        Runner.Run($"{x},{y}");
         Runner.Run($"{x},{y} Mouse0");
         Runner.Run($"{x},{y}");
     }
