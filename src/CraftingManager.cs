@@ -60,9 +60,7 @@ public class CraftingManager : MonoBehaviour
         // Only the front item of the queue progresses; the rest wait.
         if (_queuedItems.Count > 0)
         {
-            // Advances by fixedDeltaTime although this runs in Update, so progress per second
-            // depends on frame rate.
-            _queuedItems[0].CraftTime += Time.fixedDeltaTime;
+            _queuedItems[0].CraftTime += Time.deltaTime;
             _queuedItems[0].FillImage.fillAmount = _queuedItems[0].CraftTime / _queuedItems[0].ItemInformation.CraftTime;
             if(_queuedItems[0].CraftTime >= _queuedItems[0].ItemInformation.CraftTime)
             {
@@ -126,6 +124,7 @@ public class CraftingManager : MonoBehaviour
             var slot = slotObject.GetComponent<CraftingSlotObject>();
             slot.PreviewImage.sprite = sprite.PreviewImage;
             slot.SpriteInformation = sprite;
+            SlotObjects[section].Add(slot);
             // The closure captures this slot, so each button selects its own recipe.
             slot.GetComponent<Button>().onClick.AddListener(() => SetCraftingItem(slot.SpriteInformation));
         }

@@ -1,8 +1,0 @@
-namespace Example
-{
-    public static partial class Scenes
-    {
-        static void Game() { }
-        static void TestScene() { }
-    }
-}
