@@ -58,8 +58,14 @@ public class GameTests
         var bush = game.Node(10, 6).HarvestController;
         Assert.Equal(2, bush.amount);
         Assert.Equal("Bush Half", bush.ImageRenderer.sprite.name);
+        game.Click(game.At(10, 6));
+        game.Click(game.At(10, 6));
+        game.Click(game.At(10, 6));
+        Assert.Equal(4, game.HotbarItems.GetItemCount("12"));
+        Assert.Equal("Bush Empty", bush.ImageRenderer.sprite.name);
         Runner.Run("*330");
-        Assert.Equal(3, bush.amount);
+        Assert.Equal(1, bush.amount);
+        Assert.Equal("Bush Low", bush.ImageRenderer.sprite.name);
 
         game.Click(game.At(8, 7));
         Assert.Equal(0, game.Inventory.GetItemCount("10"));
