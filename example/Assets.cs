@@ -82,7 +82,7 @@ namespace Example
                 Harvestable("21", "Tree", "10", "30", false, true),
                 Harvestable("22", "Rock", "11", "31", false, false),
                 Entity("30", "Axe", CraftSection.Weapon, Tool("Axe", SoundEffectAction.ChopTree), 2, ("12", 3)),
-                Entity("31", "Pickaxe", CraftSection.Weapon, Tool("Pickaxe", SoundEffectAction.MineOre), 3, ("10", 2), ("12", 2)),
+                Entity("31", "Pickaxe", CraftSection.Weapon, Tool("Pickaxe", SoundEffectAction.MineOre), 3, ("10", 1), ("12", 2)),
                 Entity("32", "Pistol", CraftSection.Weapon, Prefab(gun), 4, ("10", 2), ("11", 3)),
                 Entity("40", "Turret", CraftSection.Turret, Prefab(turret), 5, ("10", 3), ("11", 3)),
                 Entity("41", "Missile Turret", CraftSection.Turret, Prefab(missileTurret), 6, ("10", 2), ("11", 5)),
