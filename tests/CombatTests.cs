@@ -184,7 +184,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void PathsGoRoundWallsAndFailWhenWalledOff()
+    public async System.Threading.Tasks.Task PathsGoRoundWallsAndFailWhenWalledOff()
     {
         var game = new GameScene();
         var tree = Assets.EntitySprites.First(e => e.Name == "Tree");
@@ -201,7 +201,7 @@ public class CombatTests
         Assert.Equal(new Vector2Int(5, 2), steps.Last());
         Assert.Contains(new Vector2Int(3, 5), steps);
         Assert.All(steps.Zip(steps.Skip(1)), p => Assert.True(AStarPathFinding.GridDistance(p.First, p.Second) <= 14));
-        var again = AStarPathFinding.CalculatePathAsync(nodes, new Vector2Int(1, 2), new Vector2Int(5, 2)).Result;
+        var again = await AStarPathFinding.CalculatePathAsync(nodes, new Vector2Int(1, 2), new Vector2Int(5, 2));
         for (int i = 0; i < steps.Count; i++, again = again.ToNode) Assert.Equal(steps[i], again.NodePosition);
 
         var same = AStarPathFinding.CalculatePath(nodes, new Vector2Int(2, 2), new Vector2Int(2, 2));
