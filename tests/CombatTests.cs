@@ -20,7 +20,7 @@ public class CombatTests
     static GameObject Place(GameScene game, string id, int x, int y)
     {
         game.HotbarItems.AddItemToSlot(id, 1, 0);
-        game.Click(game.At(x, y));
+        Play.Click(game.At(x, y));
         return game.Node(x, y).EntitySpriteObject;
     }
 

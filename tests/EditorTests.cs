@@ -25,8 +25,7 @@ public class EditorTests
     }
 
     static void ClickButton(string id) =>
-        Play.Click(Object.FindObjectsOfType<EditorSpriteButton>().First(b => b.ItemId == id).transform.position.x,
-                   Object.FindObjectsOfType<EditorSpriteButton>().First(b => b.ItemId == id).transform.position.y);
+        Play.Click(GameScene.At(Object.FindObjectsOfType<EditorSpriteButton>().First(b => b.ItemId == id)));
 
     [Fact]
     public void SidePanelOffersGroundsClearAndPlaceableUncraftableEntities()
@@ -89,7 +88,7 @@ public class EditorTests
         Runner.Run($"{Tile(9, 6)} Mouse0 *3");
         ClickButton("20");
         Runner.Run($"{Tile(12, 5)} Mouse0 *3");
-        Play.Click(1180, 60);
+        Play.Click("1180,60");
         Assert.Equal(24 * 14, File.ReadAllLines(Path.Combine(dataPath, "StreamingAssets", "WorldInfo.json")).Length);
 
         Host.LoadScene(4);

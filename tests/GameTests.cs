@@ -52,22 +52,22 @@ public class GameTests
         Assert.Equal(Color.green, game.Player.CursorInstance.color);
         Assert.Equal(game.Node(10, 6).WorldObject.transform.position, game.Player.CursorInstance.transform.position);
 
-        game.Click(game.At(10, 6));
-        game.Click(game.At(10, 6));
+        Play.Click(game.At(10, 6));
+        Play.Click(game.At(10, 6));
         Assert.Equal(2, game.HotbarItems.GetItemCount("12"));
         var bush = game.Node(10, 6).HarvestController;
         Assert.Equal(2, bush.amount);
         Assert.Equal("Bush Half", bush.ImageRenderer.sprite.name);
-        game.Click(game.At(10, 6));
-        game.Click(game.At(10, 6));
-        game.Click(game.At(10, 6));
+        Play.Click(game.At(10, 6));
+        Play.Click(game.At(10, 6));
+        Play.Click(game.At(10, 6));
         Assert.Equal(4, game.HotbarItems.GetItemCount("12"));
         Assert.Equal("Bush Empty", bush.ImageRenderer.sprite.name);
         Runner.Run("*330");
         Assert.Equal(1, bush.amount);
         Assert.Equal("Bush Low", bush.ImageRenderer.sprite.name);
 
-        game.Click(game.At(8, 7));
+        Play.Click(game.At(8, 7));
         Assert.Equal(0, game.Inventory.GetItemCount("10"));
     }
 
@@ -174,7 +174,7 @@ public class GameTests
         game.Inventory.AddItem("10", 1);
         game.MainItems.AddItem("11", 2);
         game.Inventory.AddItem("11", 203);
-        game.Click(GameScene.At(game.Crafting.SlotObjects[CraftSection.Weapon][2]));
+        Play.Click(GameScene.At(game.Crafting.SlotObjects[CraftSection.Weapon][2]));
         Assert.Equal("A Basic Pistol\nSemi Automatic\nMedium Damage", game.Crafting.CraftingDisplayText.text);
         Assert.Equal("Pistol", game.Crafting.CraftingDisplayImage.sprite.name);
         Assert.Equal(new[] { "1/2", "205/3" }, game.Crafting.DisplayItems.Select(d => d.AmountText.text));
@@ -183,7 +183,7 @@ public class GameTests
 
         game.Inventory.AddItem("10", 1);
         Assert.True(game.Crafting.CraftButton.interactable);
-        game.Click(GameScene.At(game.Crafting.CraftButton));
+        Play.Click(GameScene.At(game.Crafting.CraftButton));
         Assert.Equal(0, game.Inventory.GetItemCount("10"));
         Assert.Equal(22, game.MainItems.GetItemCount("11"));
         Assert.Equal(180, game.HotbarItems.GetItemCount("11"));
@@ -243,12 +243,12 @@ public class GameTests
 
         Runner.Run("Escape");
         Runner.Run("");
-        game.Click("640,360");
+        Play.Click("640,360");
         Assert.True(pause.ConfirmationBox.activeSelf);
-        game.Click("760,140");
+        Play.Click("760,140");
         Assert.False(pause.ConfirmationBox.activeSelf);
-        game.Click("640,360");
-        game.Click("520,140");
+        Play.Click("640,360");
+        Play.Click("520,140");
         Assert.NotNull(Play.Find<MainMenu>());
         Assert.Equal(1, Time.timeScale);
     }

@@ -9,24 +9,24 @@ public class MenuTests
     {
         Play.Start(0);
         var menu = Play.Find<MainMenu>();
-        Play.Click(640, 360);
+        Play.Click("640,360");
         Assert.True(menu.TutorialPanel.activeSelf);
         Assert.False(menu.MainPanel.activeSelf || menu.CreditsPanel.activeSelf);
-        Play.Click(640, 200);
+        Play.Click("640,200");
         Assert.True(menu.MainPanel.activeSelf);
         Assert.False(menu.TutorialPanel.activeSelf);
 
-        Play.Click(640, 280);
+        Play.Click("640,280");
         Assert.True(menu.CreditsPanel.activeSelf);
         Assert.False(menu.MainPanel.activeSelf || menu.TutorialPanel.activeSelf);
-        Play.Click(640, 200);
+        Play.Click("640,200");
         Assert.True(menu.MainPanel.activeSelf);
 
-        Play.Click(640, 200);
+        Play.Click("640,200");
         Assert.True(Host.QuitRequested);
 
         Play.Start(0);
-        Play.Click(640, 440);
+        Play.Click("640,440");
         Assert.Contains("Scene 1 loaded", Play.Output);
         Assert.Null(Play.Find<MainMenu>());
     }
@@ -62,7 +62,7 @@ public class MenuTests
         Assert.InRange(Time.time, 50f, 141f);
         Assert.Same(music.Songs[1], source.clip);
 
-        Play.Click(640, 440);
+        Play.Click("640,440");
         Host.LoadScene(0);
         Runner.Run("");
         Runner.Run("");
@@ -77,7 +77,7 @@ public class MenuTests
         foreach (var scene in new[] { 2, 3 })
         {
             Play.Start(scene);
-            Play.Click(640, 310);
+            Play.Click("640,310");
             Assert.NotNull(Play.Find<MainMenu>());
         }
     }

@@ -19,11 +19,12 @@ static class Play
         Runner.Run("");
     }
 
-    public static void Click(float x, float y)
+    /// <summary>Mouse over the point, Mouse0 down, then up.</summary>
+    public static void Click(string at)
     {
-        Runner.Run($"{x},{y}");
-        Runner.Run($"{x},{y} Mouse0");
-        Runner.Run($"{x},{y}");
+        Runner.Run(at);
+        Runner.Run(at + " Mouse0");
+        Runner.Run(at);
     }
 
     public static T Find<T>() where T : Object => Object.FindObjectsOfType<T>().FirstOrDefault();
@@ -57,13 +58,6 @@ class GameScene
     public static string At(Vector3 screen) => $"{screen.x:0},{screen.y:0}";
     public string At(int x, int y) => At(Camera.main.WorldToScreenPoint(Node(x, y).WorldPosition));
     public static string At(Component ui) => At(ui.transform.position);
-
-    public void Click(string at)
-    {
-        Runner.Run(at);
-        Runner.Run(at + " Mouse0");
-        Runner.Run(at);
-    }
 
     public void Drag(string from, string to)
     {
