@@ -67,7 +67,7 @@ namespace Example
             for (int i = 0; i < frames && !Host.QuitRequested; i++) Host.Frame(keys, _mouse, FrameTime);
         }
 
-        /// <summary>A line for each thing drawn, in drawing order: sprites in the camera's view, then the UI.</summary>
+        /// <summary>A line for each thing drawn, in drawing order: sprites in the camera's view, then the UI, then what plays.</summary>
         public static string Show()
         {
             var text = new StringBuilder();
@@ -86,10 +86,13 @@ namespace Example
             {
                 var p = g.transform.position;
                 if (g is Image image && image.sprite != null)
-                    text.AppendLine($"[{image.sprite.name}] at ({p.x:0}, {p.y:0})" + (image.fillAmount < 1 ? $" fill {image.fillAmount:0.00}" : ""));
+                    text.AppendLine($"[{image.sprite.name}] at ({p.x:0}, {p.y:0})" + (image.fillAmount < 1 ? $" fill {image.fillAmount:0.00}" : "")
+                        + (image.color.Equals(Color.white) ? "" : $" {ColorName(image.color)}"));
                 else if (g is Text t && !string.IsNullOrEmpty(t.text))
                     text.AppendLine($"\"{t.text.Replace("\n", " / ")}\" at ({p.x:0}, {p.y:0})" + (t.color.Equals(Color.white) ? "" : $" {ColorName(t.color)}"));
             }
+            foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying))
+                text.AppendLine($"plays {source.clip.name}");
             return text.ToString();
         }
 
