@@ -75,7 +75,7 @@ public static class AStarPathFinding
                     newPos.x -= 1;
                 }
 
-                bool inBounds = newPos.x > 0 && newPos.y > 0 && newPos.x < nodes.GetLength(0) && newPos.y < nodes.GetLength(1);
+                bool inBounds = newPos.x >= 0 && newPos.y >= 0 && newPos.x < nodes.GetLength(0) && newPos.y < nodes.GetLength(1);
                 if (inBounds)
                 {
                     float gAmount = currentNode.G + (direction % 2 == 1 ? 14 : 10);

@@ -48,7 +48,7 @@ public class BaseEnemyController : MonoBehaviour
         Vector2Int enemyPos = TileController.WorldPosToNodePos(transform.position);
         Vector2Int playerPos = TileController.WorldPosToNodePos(Target.transform.position);
 
-        float savedPosDistance = AStarPathFinding.GridDistance(enemyPos, enemyPos);
+        float savedPosDistance = AStarPathFinding.GridDistance(enemyPos, playerPos);
         float targetPosDistance = AStarPathFinding.GridDistance(enemyPos, SavedTargetPosition);
 
         bool bCondition = savedPosDistance < targetPosDistance;

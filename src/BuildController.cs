@@ -66,10 +66,10 @@ public class BuildController : MonoBehaviour
                     }
                 }
 
-                // A matching Id means the preview sits on this tile. Releasing the left button
+                // The saved position means the preview sits on this tile. Releasing the left button
                 // keeps it by forgetting the saved position, so ResetSavedTile no longer clears
                 // it, and spends one hotbar item.
-                if(WorldTile.WorldNodes[nodeInfo.NodePosition.x, nodeInfo.NodePosition.y].EntitySprite.Id == _activeSprite.Id)
+                if(nodeInfo.NodePosition == _savedNodePosition && WorldTile.WorldNodes[nodeInfo.NodePosition.x, nodeInfo.NodePosition.y].EntitySprite.Id == _activeSprite.Id)
                 {
                     if(Input.GetKeyUp(KeyCode.Mouse0))
                     {

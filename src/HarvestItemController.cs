@@ -60,7 +60,7 @@ public class HarvestItemController : ItemController
     {
         // Valid only on a tile with a harvestable sprite whose required tool id equals this item's
         // id.
-        return nodePosition.x >= 0 && nodePosition.y > 0 &&
+        return nodePosition.x >= 0 && nodePosition.y >= 0 &&
             TileController.WorldNodes[nodePosition.x, nodePosition.y].EntitySprite != null &&
             TileController.WorldNodes[nodePosition.x, nodePosition.y].EntitySprite.Harvestable &&
             TileController.WorldNodes[nodePosition.x, nodePosition.y].EntitySprite.RequiredHarvestToolId == ItemId;

@@ -25,7 +25,7 @@ public class ItemController : MonoBehaviour
     /// </summary>
     public virtual void RotationLogic()
     {
-        Vector3 mouseAngle = Camera.main.ScreenToWorldPoint(Input.mousePosition) - Anchor.position;
+        Vector3 mouseAngle = (Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - Anchor.position);
         
         Vector3 aimDirection = Vector3.ClampMagnitude(mouseAngle, HoldingDistance) + Anchor.position;
 

@@ -43,7 +43,7 @@ public class MissileTurretController : MonoBehaviour
         if(_lockOnBuffer == 0 && _targets.Count > 0)
         {
             var target = AcquireTarget();
-            ShootAtTarget(target);
+            if (target != null) ShootAtTarget(target);
         }
 
         _lockOnBuffer += Time.deltaTime;

@@ -151,7 +151,7 @@ public class PlayerController : MovementController
     private bool ValidCursorPosition(Vector2Int nodePosition)
     {
         return nodePosition.x >= 0
-            && nodePosition.y > 0
+            && nodePosition.y >= 0
             && TileController.WorldNodes[nodePosition.x, nodePosition.y].EntitySprite != null
             && TileController.WorldNodes[nodePosition.x, nodePosition.y].EntitySprite.Harvestable
             && TileController.WorldNodes[nodePosition.x, nodePosition.y].EntitySprite.RequiredHarvestToolId == "-1";

@@ -36,6 +36,10 @@ public class SlotObject : MonoBehaviour
                 {
                     StackText.enabled = true;
                 }
+                else
+                {
+                    StackText.enabled = false;
+                }
             }
             // The count is refreshed every frame even when the id is unchanged, so stack changes
             // show.

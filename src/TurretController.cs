@@ -51,7 +51,7 @@ public class TurretController : MonoBehaviour
             {
                 var target = AcquireTarget();
                 var angle = PointToTarget(target);
-                ShootAtTarget(angle);
+                if (target != null) ShootAtTarget(angle);
             }
             else
             {

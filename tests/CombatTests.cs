@@ -31,6 +31,7 @@ public class CombatTests
     public void ThePistolAimsAtTheCursorAndFiresBulletsThatExpire()
     {
         var game = new GameScene();
+        Camera.main.transform.position = new Vector3(0, 0, -10);
         game.HotbarItems.AddItemToSlot("32", 1, 0);
         var aim = GameScene.At(Camera.main.WorldToScreenPoint(new Vector3(2.5f, -0.5f)));
         Runner.Run(aim + " *20");
@@ -192,7 +193,7 @@ public class CombatTests
         for (int x = 0; x < 6; x++)
             for (int y = 0; y < 6; y++)
                 nodes[x, y] = new WorldNode(new Vector2(x, -y), new Vector2Int(x, y), Assets.WorldSprites[0]);
-        for (int y = 1; y < 5; y++) nodes[3, y].SetEntitySprite(tree, game.World);
+        for (int y = 0; y < 5; y++) nodes[3, y].SetEntitySprite(tree, game.World);
 
         var path = AStarPathFinding.CalculatePath(nodes, new Vector2Int(1, 2), new Vector2Int(5, 2));
         var steps = new System.Collections.Generic.List<Vector2Int>();
@@ -206,6 +207,7 @@ public class CombatTests
 
         var same = AStarPathFinding.CalculatePath(nodes, new Vector2Int(2, 2), new Vector2Int(2, 2));
         Assert.Equal((new Vector2Int(2, 2), null), (same.NodePosition, same.ToNode));
+        Assert.NotNull(AStarPathFinding.CalculatePath(nodes, new Vector2Int(1, 2), Vector2Int.zero));
         nodes[3, 5].SetEntitySprite(tree, game.World);
         Assert.Null(AStarPathFinding.CalculatePath(nodes, new Vector2Int(1, 2), new Vector2Int(5, 2)));
 

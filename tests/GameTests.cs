@@ -79,6 +79,8 @@ public class GameTests
         game.Inventory.AddItem("30");
         Runner.Run("");
         Assert.IsType<HarvestItemController>(game.Player.ItemObject);
+        game.Node(8, 0).SetEntitySprite(game.Node(8, 7).EntitySprite, game.World);
+        Assert.True(game.Player.ItemObject.ValidCursorPosition(new Vector2Int(8, 0)));
         Runner.Run(game.At(8, 7));
         Runner.Run(game.At(8, 7) + " Mouse0 *61");
         Assert.Equal(1, game.Inventory.GetItemCount("10"));
@@ -226,6 +228,8 @@ public class GameTests
         Runner.Run(game.At(20, 7));
         Assert.Null(game.Node(20, 7).EntitySprite);
         Assert.Null(game.Node(14, 7).EntitySprite);
+        Play.Click(game.At(13, 7));
+        Assert.Equal(1, game.HotbarItems.Slots[0].Amount);
     }
 
     [Fact]

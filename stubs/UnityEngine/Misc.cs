@@ -41,7 +41,7 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(
             transform.position.x + (p.x / Screen.width - 0.5f) * 2 * orthographicSize * Screen.width / Screen.height,
-            transform.position.y + (p.y / Screen.height - 0.5f) * 2 * orthographicSize, 0);
+            transform.position.y + (p.y / Screen.height - 0.5f) * 2 * orthographicSize, transform.position.z + p.z);
 
         public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(
             ((p.x - transform.position.x) / (2 * orthographicSize * Screen.width / Screen.height) + 0.5f) * Screen.width,
