@@ -69,7 +69,7 @@ public class BuildController : MonoBehaviour
                 // The saved position means the preview sits on this tile. Releasing the left button
                 // keeps it by forgetting the saved position, so ResetSavedTile no longer clears
                 // it, and spends one hotbar item.
-                if(nodeInfo.NodePosition == _savedNodePosition && WorldTile.WorldNodes[nodeInfo.NodePosition.x, nodeInfo.NodePosition.y].EntitySprite.Id == _activeSprite.Id)
+                if(nodeInfo.NodePosition == _savedNodePosition)
                 {
                     if(Input.GetKeyUp(KeyCode.Mouse0))
                     {
