@@ -48,13 +48,13 @@ public class BaseEnemyController : MonoBehaviour
         Vector2Int enemyPos = TileController.WorldPosToNodePos(transform.position);
         Vector2Int playerPos = TileController.WorldPosToNodePos(Target.transform.position);
 
-        float savedPosDistance = AStarPathFinding.GridDistance(enemyPos, playerPos);
-        float targetPosDistance = AStarPathFinding.GridDistance(enemyPos, SavedTargetPosition);
+        float playerDistance = AStarPathFinding.GridDistance(enemyPos, playerPos);
+        float savedTargetDistance = AStarPathFinding.GridDistance(enemyPos, SavedTargetPosition);
 
-        bool bCondition = savedPosDistance < targetPosDistance;
+        bool playerIsNearer = playerDistance < savedTargetDistance;
         // GridDistance counts 10 per tile, so the 0.1 factor compares it in tiles. Example: a
         // target that moved 7 tiles straight gives 70 * 0.1 = 7.
-        if(bCondition && 
+        if(playerIsNearer && 
            AStarPathFinding.GridDistance(playerPos, SavedTargetPosition) * 0.1f > _playerDistanceRecalculateThreshold)
         {
             return true;

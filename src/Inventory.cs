@@ -47,12 +47,12 @@ public class Inventory : MonoBehaviour
         }
         // Empty slots are only collected here, so partial stacks anywhere in the inventory fill
         // before any new stack is started.
-        List<int> undefinedSlots = new List<int>();
+        List<int> emptySlots = new List<int>();
         for (int i = 0; i < InventorySize; i++)
         {
             if (!Slots[i].HasItem)
             {
-                undefinedSlots.Add(i);
+                emptySlots.Add(i);
             }
             else if (Slots[i].Item.Id == id)
             {
@@ -75,9 +75,9 @@ public class Inventory : MonoBehaviour
         {
             throw new Exception("Somehow escaped the add method with " + amount + " items");
         }
-        if (undefinedSlots.Count > 0)
+        if (emptySlots.Count > 0)
         {
-            foreach (int index in undefinedSlots)
+            foreach (int index in emptySlots)
             {
                 // Setting Item before AddItemToSlot keeps that call from looking the sprite up
                 // again.
