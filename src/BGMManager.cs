@@ -62,7 +62,7 @@ public class BGMManager : MonoBehaviour
             {
                 //Convert the float to an int
                 songIndex = Mathf.FloorToInt(
-                    Random.Range((float)0, (float)Songs.Length - 0.01f));
+                    Random.Range(0f, Songs.Length - 0.01f));
             }
 
             _songOrder.Add(songIndex);

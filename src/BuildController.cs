@@ -31,7 +31,7 @@ public class BuildController : MonoBehaviour
             RaycastHit2D hitInfo = Physics2D.Raycast(
                 Camera.main.ScreenToWorldPoint(Input.mousePosition), 
                 Vector2.zero, 
-                1e+06f, 
+                1000000f, 
                 _layerMask);
 
             bool validHit = hitInfo.collider != null;

@@ -71,7 +71,7 @@ public class EditorCamera : MonoBehaviour
             RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 1000000f, _layerMask);
             if (hit.collider != null)
             {
-                UnityEngine.Debug.Log(hit.collider.name);
+                Debug.Log(hit.collider.name);
                 var nodeInfo = hit.collider.gameObject.GetComponent<WorldNodeInfo>();
                 // Only a newly hovered tile starts a preview; the previous one is restored first.
                 if (nodeInfo.NodePosition != _savedNodePosition)

@@ -61,7 +61,7 @@ public class HarvestLogic : MonoBehaviour
             }
             else
             {
-                int diff = Mathf.FloorToInt((float)amount / (float)_fullAmount * (DepletionImages.Length - 1));
+                int diff = Mathf.FloorToInt((float)amount / _fullAmount * (DepletionImages.Length - 1));
                 ImageRenderer.sprite = DepletionImages[diff + 1];
             }
         }

@@ -213,7 +213,7 @@ public class InventoryManager : MonoBehaviour
                 if (!MainInventory.AttachedInventory.TryRemoveItem(id, mainInventoryCount))
                 {
                     throw new System.Exception("Tried removing more items then we could");
-                };                
+                }
                 if (!HotbarInventory.AttachedInventory.TryRemoveItem(id, amount))
                 {
                     throw new System.Exception("Tried removing more items then we could");

@@ -40,7 +40,7 @@ public class WorldNode
 
             if(withCollider)
             {
-                var collider = go.AddComponent<BoxCollider2D>();
+                go.AddComponent<BoxCollider2D>();
                 go.layer = LayerMask.NameToLayer("GroundObject");
             }
         }

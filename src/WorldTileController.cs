@@ -32,7 +32,7 @@ public class WorldTileController : MonoBehaviour
                 // An unknown id gives a null sprite, which leaves the tile renderer disabled.
                 var worldSprite = WorldSprites.Where(x => x.Id == info.BaseSpriteId).FirstOrDefault();
                 // Y grows downward in node space but upward in world space, hence the subtraction.
-                WorldNodes[info.NodePosition.x, info.NodePosition.y] = new WorldNode(new Vector2(middleTopPos.x + info.NodePosition.x, middleTopPos.y - info.NodePosition.y), new Vector2Int(info.NodePosition.x, info.NodePosition.y), worldSprite);
+                WorldNodes[info.NodePosition.x, info.NodePosition.y] = new WorldNode(new Vector2(middleTopPos.x + info.NodePosition.x, middleTopPos.y - info.NodePosition.y), info.NodePosition, worldSprite);
 
                 WorldNodes[info.NodePosition.x, info.NodePosition.y].WorldObject.transform.parent = this.transform;
                 if(!string.IsNullOrWhiteSpace(info.EntitySpriteId))
