@@ -25,14 +25,14 @@ public class ItemController : MonoBehaviour
     /// </summary>
     public virtual void RotationLogic()
     {
-        Vector3 mouseAngle = (Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - Anchor.position);
+        Vector3 mouseOffset = (Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - Anchor.position);
         
-        Vector3 aimDirection = Vector3.ClampMagnitude(mouseAngle, HoldingDistance) + Anchor.position;
+        Vector3 aimPosition = Vector3.ClampMagnitude(mouseOffset, HoldingDistance) + Anchor.position;
 
         // Atan2 measures from the x axis. Subtracting 90 makes the sprite's local up point at the
         // cursor.
-        float angle = Mathf.Atan2(mouseAngle.y, mouseAngle.x) * Mathf.Rad2Deg - 90;
-        transform.position = aimDirection;
+        float angle = Mathf.Atan2(mouseOffset.y, mouseOffset.x) * Mathf.Rad2Deg - 90;
+        transform.position = aimPosition;
         transform.eulerAngles = new Vector3(0f, 0f, angle);
     }
 

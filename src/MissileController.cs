@@ -29,8 +29,8 @@ public class MissileController : BulletController
         if(Target != null)
         {
             // Rotates to face the target each frame; the angle is in degrees from the +x axis.
-            var targetRot = Target.transform.position - transform.position;
-            var z = Mathf.Atan2(targetRot.y, targetRot.x) * Mathf.Rad2Deg;
+            var targetDirection = Target.transform.position - transform.position;
+            var z = Mathf.Atan2(targetDirection.y, targetDirection.x) * Mathf.Rad2Deg;
             transform.eulerAngles = new Vector3(0, 0, z);
         }
 
@@ -49,10 +49,10 @@ public class MissileController : BulletController
     {
         if(Target != null)
         {
-            var targetRot = Target.transform.position - transform.position;
+            var targetDirection = Target.transform.position - transform.position;
             // Moves straight toward the target's current position, so it homes without turning
             // limits.
-            transform.Translate(targetRot.normalized * MissileSpeed * Time.deltaTime, Space.World);
+            transform.Translate(targetDirection.normalized * MissileSpeed * Time.deltaTime, Space.World);
         }
     }
 
