@@ -79,23 +79,22 @@ namespace Example
                 var p = camera == null ? Vector3.zero : camera.WorldToScreenPoint(r.transform.position);
                 if (camera == null || p.x < 0 || p.y < 0 || p.x > UnityEngine.Screen.width || p.y > UnityEngine.Screen.height) continue;
                 text.Append($"{r.sprite.name} at {(Vector2)r.transform.position} screen ({p.x:0}, {p.y:0})");
-                if (!r.color.Equals(Color.white)) text.Append($" {ColorName(r.color)}");
-                text.AppendLine(r.flipX ? " flipX" : "");
+                text.AppendLine(Tint(r.color) + (r.flipX ? " flipX" : ""));
             }
             foreach (var g in EventSystem.Graphics())
             {
                 var p = g.transform.position;
                 if (g is Image image && image.sprite != null)
-                    text.AppendLine($"[{image.sprite.name}] at ({p.x:0}, {p.y:0})" + (image.fillAmount < 1 ? $" fill {image.fillAmount:0.00}" : "")
-                        + (image.color.Equals(Color.white) ? "" : $" {ColorName(image.color)}"));
+                    text.AppendLine($"[{image.sprite.name}] at ({p.x:0}, {p.y:0})" + (image.fillAmount < 1 ? $" fill {image.fillAmount:0.00}" : "") + Tint(image.color));
                 else if (g is Text t && !string.IsNullOrEmpty(t.text))
-                    text.AppendLine($"\"{t.text.Replace("\n", " / ")}\" at ({p.x:0}, {p.y:0})" + (t.color.Equals(Color.white) ? "" : $" {ColorName(t.color)}"));
+                    text.AppendLine($"\"{t.text.Replace("\n", " / ")}\" at ({p.x:0}, {p.y:0})" + Tint(t.color));
             }
             foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying))
                 text.AppendLine($"plays {source.clip.name}");
             return text.ToString();
         }
 
-        static string ColorName(Color c) => c.Equals(Color.red) ? "red" : c.Equals(Color.green) ? "green" : c.ToString();
+        /// <summary>The colour after a space, or nothing when white.</summary>
+        static string Tint(Color c) => c.Equals(Color.white) ? "" : c.Equals(Color.red) ? " red" : c.Equals(Color.green) ? " green" : " " + c;
     }
 }
